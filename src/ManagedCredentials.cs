@@ -1,0 +1,76 @@
+using System;
+using System.Security.Cryptography;
+using System.Text;
+
+class ManagedCredentials
+{
+    /// <summary>
+    /// The key and IV are made once per process and never stored, so data encrypted here can be
+    /// decrypted only while this process runs.
+    /// </summary>
+    private static readonly SymmetricAlgorithm sa = Rijndael.Create();
+    private static byte[] _u;
+    private static byte[] _p;
+
+    //================================================================================
+    //
+    // Encrypt the username and password.
+    //
+    //================================================================================
+    public static unsafe void Encrypt(sbyte* u, sbyte* p)
+    {
+        //
+        // Get a string from the username byte array.
+        //
+        var suserAcct = new string(u);
+
+        //
+        // Convert string to bytes.
+        //
+        var bytes = Encoding.Unicode.GetBytes(suserAcct);
+
+        //
+        // Encrypt the byte array.
+        //
+        _u = sa.CreateEncryptor().TransformFinalBlock(bytes, 0, bytes.Length);
+
+        //
+        // Get a string from the password byte array.
+        //
+        var spassword = new string(p);
+
+        //
+        // Convert string to bytes.
+        //
+        bytes = Encoding.Unicode.GetBytes(spassword);
+
+        //
+        // Encrypt the byte array.
+        //
+        _p = sa.CreateEncryptor().TransformFinalBlock(bytes, 0, bytes.Length);
+    }
+
+    //================================================================================
+    //
+    // Encrypt a single credential.
+    //
+    //================================================================================
+    static byte[] Encrypt(string s)
+    {
+        var bytes = Encoding.Unicode.GetBytes(s);
+        // A new encryptor is made for each call because TransformFinalBlock completes the
+        // transform.
+        return sa.CreateEncryptor().TransformFinalBlock(bytes, 0, bytes.Length);
+    }
+
+    //================================================================================
+    //
+    // Decrypt the login credentials.
+    //
+    //================================================================================
+    static string Decrypt(Byte[] bytes)
+    {
+        // Throws CryptographicException if the bytes were not produced with this process's key.
+        return Encoding.Unicode.GetString(sa.CreateDecryptor().TransformFinalBlock(bytes, 0, bytes.Length));
+    }
+}
