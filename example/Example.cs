@@ -10,7 +10,8 @@ class Example
 {
     //================================================================================
     //
-    // Run one command: write FILE TEXT, zip FILE TEXT, read FILE or license FILE.
+    // Run one command: write FILE TEXT, zip FILE TEXT, read FILE, license FILE or
+    // credentials USER PASSWORD.
     //
     //================================================================================
     static unsafe void Main(string[] args)
@@ -55,6 +56,15 @@ class Example
                     ManagedLicense.CreateLicense(owner.Handle);
                 }
                 Console.WriteLine("IsLicensed: " + ManagedLicense.IsLicensed);
+                break;
+
+            case "credentials":
+                fixed (byte* u = Encoding.Default.GetBytes(args[1] + "\0"), p = Encoding.Default.GetBytes(args[2] + "\0"))
+                {
+                    ManagedCredentials.Encrypt((sbyte*)u, (sbyte*)p);
+                }
+                Console.WriteLine("Username: " + ManagedCredentials.Username);
+                Console.WriteLine("Password: " + ManagedCredentials.Password);
                 break;
         }
     }
