@@ -42,10 +42,10 @@ class ManagedFile
                         // The first GZipStream is a probe: reading one byte throws if the file is
                         // not gzip data. It is then closed and the file reopened, so reading
                         // starts from the first byte again.
-                        stream = new GZipStream(new FileStream(filename, FileMode.Open), CompressionMode.Decompress);
+                        stream = new GZipStream(new FileStream(filename, FileMode.Open, FileAccess.Read), CompressionMode.Decompress);
                         stream.ReadByte();
                         stream.Close();
-                        stream = new GZipStream(new FileStream(filename, FileMode.Open), CompressionMode.Decompress);
+                        stream = new GZipStream(new FileStream(filename, FileMode.Open, FileAccess.Read), CompressionMode.Decompress);
                     }
                     catch (Exception)
                     {

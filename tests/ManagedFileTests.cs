@@ -51,6 +51,20 @@ public class ManagedFileTests
         Assert.Equal(text, ReadFile(zipped));
     }
 
+    [Fact]
+    public void ReadModeReadsGzipFileThatOthersHoldForReadOnly()
+    {
+        var path = Path.Combine(_dir, "held.gz");
+        var hFile = ManagedFile.Open(path, FILE_MODE.FILE_WRITE_ZIPPED_MODE);
+        Write(hFile, "abc");
+        ManagedFile.Close(hFile);
+
+        using (new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+        {
+            Assert.Equal("abc", ReadFile(path));
+        }
+    }
+
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
