@@ -7,15 +7,15 @@ namespace Obtanix.Encryption
     {
     }
 
-    //================================================================================
-    //
-    // A Rijndael cipher set up with the given key.
-    //
-    //================================================================================
     public class RijndaelEncryption : IEncryptionAlgorithm
     {
         readonly SymmetricAlgorithm _sa = Rijndael.Create();
 
+        //================================================================================
+        //
+        // Set up a Rijndael cipher with the given key.
+        //
+        //================================================================================
         public RijndaelEncryption(byte[] key)
         {
             _sa.Key = key;

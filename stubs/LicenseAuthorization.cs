@@ -27,13 +27,13 @@ namespace Obtanix.LicenseAuthorization
         public LicenseKeyException(string message) : base(message) { }
     }
 
-    //================================================================================
-    //
-    // Show the drive information; OK returns the drive's id, Cancel returns null.
-    //
-    //================================================================================
     public static class DriveInformationForm
     {
+        //================================================================================
+        //
+        // Show the drive information; OK returns the drive's id, Cancel returns null.
+        //
+        //================================================================================
         public static string Show(IWin32Window owner, string root)
         {
             var drive = new DriveInfo(root);
@@ -43,13 +43,13 @@ namespace Obtanix.LicenseAuthorization
         }
     }
 
-    //================================================================================
-    //
-    // Ask for the authorization code; Cancel returns null. This stand-in accepts no code.
-    //
-    //================================================================================
     public static class AuthorizationForm
     {
+        //================================================================================
+        //
+        // Ask for the authorization code; Cancel returns null. This stand-in accepts no code.
+        //
+        //================================================================================
         public static LicenseKey Show(IWin32Window owner, string id, byte[] productId, string licenseFilename, IEncryptionAlgorithm encr)
         {
             var result = MessageBox.Show(owner, "Authorize drive " + id, "Authorization", MessageBoxButtons.OKCancel);
