@@ -9,20 +9,20 @@ class ManagedCredentials
     /// decrypted only while this process runs.
     /// </summary>
     private static readonly SymmetricAlgorithm sa = Rijndael.Create();
-    private static byte[] _u;
-    private static byte[] _p;
+    private static byte[] _username;
+    private static byte[] _password;
 
     //================================================================================
     //
     // Encrypt the username and password.
     //
     //================================================================================
-    public static unsafe void Encrypt(sbyte* u, sbyte* p)
+    public static unsafe void Encrypt(sbyte* username, sbyte* password)
     {
         //
         // Get a string from the username byte array.
         //
-        var suserAcct = new string(u);
+        var suserAcct = new string(username);
 
         //
         // Convert string to bytes.
@@ -32,12 +32,12 @@ class ManagedCredentials
         //
         // Encrypt the byte array.
         //
-        _u = sa.CreateEncryptor().TransformFinalBlock(bytes, 0, bytes.Length);
+        _username = sa.CreateEncryptor().TransformFinalBlock(bytes, 0, bytes.Length);
 
         //
         // Get a string from the password byte array.
         //
-        var spassword = new string(p);
+        var spassword = new string(password);
 
         //
         // Convert string to bytes.
@@ -47,7 +47,7 @@ class ManagedCredentials
         //
         // Encrypt the byte array.
         //
-        _p = sa.CreateEncryptor().TransformFinalBlock(bytes, 0, bytes.Length);
+        _password = sa.CreateEncryptor().TransformFinalBlock(bytes, 0, bytes.Length);
     }
 
     //================================================================================
@@ -55,14 +55,14 @@ class ManagedCredentials
     // Get the username.
     //
     //================================================================================
-    public static string Username { get { return Decrypt(_u); } }
+    public static string Username { get { return Decrypt(_username); } }
 
     //================================================================================
     //
     // Get the password.
     //
     //================================================================================
-    public static string Password { get { return Decrypt(_p); } }
+    public static string Password { get { return Decrypt(_password); } }
 
     //================================================================================
     //
